@@ -1,0 +1,44 @@
+using System;
+
+namespace PersonalFinance
+{
+    public class FeedUrl
+    {
+        public FeedUrl()
+        {
+        }
+
+        /// <summary>
+        /// feedSiteDateTime is stored as UpdatedDateTime.
+        /// </summary>
+        public FeedUrl(Guid feedUrlGuid, string title, string site, string siteUrl, DateTime feedSiteDateTime)
+        {
+            FeedUrlGuid = feedUrlGuid;
+            Title = title;
+            Site = site;
+            SiteUrl = siteUrl;
+            UpdatedDateTime = feedSiteDateTime;
+        }
+
+        public string Title { get; set; }
+
+        /// <summary>
+        /// Display form "Site: Title". A null part prints as empty, e.g. ": Markets".
+        /// </summary>
+        public string TitleText
+        {
+            get 
+            { 
+                return Site+": "+Title; 
+            }
+        }
+
+        public string Site { get; set; }
+
+        public string SiteUrl { get; set; }
+
+        public DateTime UpdatedDateTime { get; set; }
+
+        public Guid FeedUrlGuid { get; set; }
+    }
+}
