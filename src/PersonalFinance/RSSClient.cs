@@ -83,8 +83,10 @@ namespace PersonalFinance
                     string value = string.Empty;
 
                     if (name != "media:content")
+                    {
                         value = reader.ReadElementContentAsString();
-                    skip = true;
+                        skip = true;
+                    }
 
                     if (name == "title")
                         current.Title = value;
