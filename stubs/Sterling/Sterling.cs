@@ -201,7 +201,6 @@ namespace Wintellect.Sterling.Database
         public List<TableIndex<T, TIndex, TKey>> Query<T, TIndex, TKey>(string indexName) where T : class, new()
         {
             return Table(typeof(T)).Rows.Select(row => new TableIndex<T, TIndex, TKey>(
-                (TKey)row.Key,
                 (TIndex)row.Value.Indexes[indexName],
                 new Lazy<T>(() => JsonSerializer.Deserialize<T>(row.Value.Record)))).ToList();
         }
@@ -212,14 +211,11 @@ namespace Wintellect.Sterling.Indexes
 {
     public class TableIndex<T, TIndex, TKey>
     {
-        internal TableIndex(TKey key, TIndex index, Lazy<T> lazyValue)
+        internal TableIndex(TIndex index, Lazy<T> lazyValue)
         {
-            Key = key;
             Index = index;
             LazyValue = lazyValue;
         }
-
-        public TKey Key { get; private set; }
 
         public TIndex Index { get; private set; }
 

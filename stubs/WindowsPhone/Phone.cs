@@ -83,7 +83,7 @@ namespace Microsoft.Phone.Controls
             XElement root = XamlLoader.Read(assembly, parts[0]);
             if (root == null)
             {
-                var args = new NavigationFailedEventArgs { Uri = source, Exception = new InvalidOperationException("No page " + parts[0]) };
+                var args = new NavigationFailedEventArgs { Exception = new InvalidOperationException("No page " + parts[0]) };
                 NavigationFailed?.Invoke(this, args);
                 if (!args.Handled)
                     throw args.Exception;
@@ -229,8 +229,6 @@ namespace System.Windows.Navigation
         public Exception Exception { get; internal set; }
 
         public bool Handled { get; set; }
-
-        public Uri Uri { get; internal set; }
     }
 
     public delegate void NavigatedEventHandler(object sender, NavigationEventArgs e);

@@ -187,7 +187,8 @@ namespace System.Windows.Threading
         internal void Wait(TimeSpan timeout)
         {
             DateTime end = DateTime.UtcNow + timeout;
-            while (!delivered && queue.TryTake(out var entry, end - DateTime.UtcNow > TimeSpan.Zero ? end - DateTime.UtcNow : TimeSpan.Zero))
+            TimeSpan left;
+            while (!delivered && (left = end - DateTime.UtcNow) > TimeSpan.Zero && queue.TryTake(out var entry, left))
                 Execute(entry);
             Run();
             delivered = false;

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Net;
@@ -23,11 +24,19 @@ namespace PersonalFinance.Tests
             "<item><title>Third</title><link>http://example.test/3</link><description>More</description></item>" +
             "</channel></rss>";
 
-        internal static readonly FeedServer Shared = new FeedServer();
+        static readonly Lazy<FeedServer> shared = new Lazy<FeedServer>(() => new FeedServer());
 
         readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
 
         internal readonly ConcurrentQueue<string> Requested = new ConcurrentQueue<string>();
+
+        /// <summary>
+        /// Starts the one server of the tests, once.
+        /// </summary>
+        internal static FeedServer Start()
+        {
+            return shared.Value;
+        }
 
         FeedServer()
         {

@@ -8,10 +8,11 @@ namespace PersonalFinance.Tests
 {
     public class NewsTests
     {
-        readonly FeedServer server = FeedServer.Shared;
+        readonly FeedServer server = FeedServer.Start();
 
         internal static Handset OpenCnnMoney()
         {
+            FeedServer.Start();
             Handset phone = PhoneTests.Launch();
             phone.Tap("CNN Money");
             phone.Wait();
