@@ -112,7 +112,10 @@ namespace Phone
                 if (PhoneApplicationFrame.Current.CanGoBack)
                     PhoneApplicationFrame.Current.GoBack();
                 else
-                    Quit();
+                {
+                    service.RaiseClosing();
+                    Closed = true;
+                }
             });
         }
 
