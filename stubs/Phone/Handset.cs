@@ -112,10 +112,7 @@ namespace Phone
                 if (PhoneApplicationFrame.Current.CanGoBack)
                     PhoneApplicationFrame.Current.GoBack();
                 else
-                {
-                    service.RaiseClosing();
-                    Closed = true;
-                }
+                    Close();
             });
         }
 
@@ -136,7 +133,12 @@ namespace Phone
 
         public void Quit()
         {
-            Do(service.RaiseClosing);
+            Do(Close);
+        }
+
+        void Close()
+        {
+            service.RaiseClosing();
             Closed = true;
         }
 

@@ -29,7 +29,7 @@ namespace System.Windows.Controls
 
         internal override IEnumerable<UIElement> Elements
         {
-            get { return Content is UIElement element ? new[] { element } : Enumerable.Empty<UIElement>(); }
+            get { return ElementsOf(Content); }
         }
     }
 
@@ -67,7 +67,7 @@ namespace System.Windows.Controls
 
         internal override IEnumerable<UIElement> Elements
         {
-            get { return Presenter == null ? Enumerable.Empty<UIElement>() : new[] { Presenter }; }
+            get { return ElementsOf(Presenter); }
         }
     }
 

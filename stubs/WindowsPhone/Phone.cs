@@ -42,7 +42,7 @@ namespace Microsoft.Phone.Controls
 
         internal override IEnumerable<UIElement> Elements
         {
-            get { return Content == null ? Enumerable.Empty<UIElement>() : new[] { Content }; }
+            get { return ElementsOf(Content); }
         }
     }
 

@@ -122,6 +122,14 @@ namespace System.Windows
             get { return Enumerable.Empty<UIElement>(); }
         }
 
+        /// <summary>
+        /// The elements of a content property that holds at most one.
+        /// </summary>
+        internal static IEnumerable<UIElement> ElementsOf(object content)
+        {
+            return content is UIElement element ? new[] { element } : Enumerable.Empty<UIElement>();
+        }
+
         internal IEnumerable<UIElement> Descendants()
         {
             return new[] { this }.Concat(Elements.SelectMany(element => element.Descendants()));
