@@ -203,11 +203,11 @@ namespace PersonalFinance
                     minutes = timezonestring.Substring(3, 2);
                     if (timezonestring.Substring(0, 1) == "+")
                     {
-                        adj = 1;
+                        adj = -1;
                     }
                     else if (timezonestring.Substring(0, 1) == "-")
                     {
-                        adj = -1;
+                        adj = 1;
                     }
                     else
                     {
@@ -215,8 +215,8 @@ namespace PersonalFinance
                         // e.g. "X+0100".
                         throw new FormatException("incorrect time zone");
                     }
-                    // Hours and minutes share one sign: "+0530" adds 5 h 30 min, and "-0130"
-                    // subtracts 1 h 30 min.
+                    // Hours and minutes share one sign and, as with the named zones, move the time
+                    // to UTC: "+0530" subtracts 5 h 30 min, and "-0130" adds 1 h 30 min.
                     dDate = dDate.AddHours(adj * Convert.ToInt32(hour));
                     dDate = dDate.AddMinutes(adj * Convert.ToInt32(minutes));
                 }

@@ -9,7 +9,7 @@ namespace PersonalFinance
         static bool online;
 
         /// <summary>
-        /// Each read takes a fresh availability reading and adds one more NetworkAddressChanged
+        /// Each read takes a fresh availability reading and keeps a single NetworkAddressChanged
         /// subscription.
         /// </summary>
         public static bool Online
@@ -47,6 +47,9 @@ namespace PersonalFinance
                 online = false;
 
 
+            // Removed first, so repeated reads keep a single subscription.
+            NetworkChange.NetworkAddressChanged -=
+                       new NetworkAddressChangedEventHandler(OnNetworkChange);
             NetworkChange.NetworkAddressChanged +=
                        new NetworkAddressChangedEventHandler(OnNetworkChange);
         }

@@ -200,9 +200,9 @@ namespace PersonalFinance
                 }
 
                 FeedItem selectedItem = (FeedItem)SiteNewsListBox.SelectedItem;
-                // Link and title are added to the query string without escaping, so a '&' or '#'
-                // in either changes how ViewArticle reads them.
-                NavigationService.Navigate(new Uri("/ViewArticle.xaml?selectedItem=" + selectedItem.Link + "&title=" + selectedItem.Title + "&site=" + PageTitle.Text.Trim(), UriKind.Relative));
+                // Link and title are escaped, so a '&', '=' or '#' in either reaches ViewArticle
+                // whole; a missing one goes as empty.
+                NavigationService.Navigate(new Uri("/ViewArticle.xaml?selectedItem=" + Uri.EscapeDataString(selectedItem.Link ?? string.Empty) + "&title=" + Uri.EscapeDataString(selectedItem.Title ?? string.Empty) + "&site=" + PageTitle.Text.Trim(), UriKind.Relative));
 
 
                 // Clearing the selection lets the user tap the same article again after coming

@@ -54,9 +54,9 @@ namespace PersonalFinance
 
                 FeedUrl selectedItem = (FeedUrl)FavouritesListBox.SelectedItem;
 
-                // SiteUrl and Title are the values saved by AddFavorite; they are added without
-                // escaping, like article links in SiteNewsList.
-                NavigationService.Navigate(new Uri("/ViewArticle.xaml?selectedItem=" + selectedItem.SiteUrl + "&title=" + selectedItem.Title + "&site=" + selectedItem.Site, UriKind.Relative));
+                // SiteUrl and Title are the values saved by AddFavorite; they are escaped, like
+                // article links in SiteNewsList.
+                NavigationService.Navigate(new Uri("/ViewArticle.xaml?selectedItem=" + Uri.EscapeDataString(selectedItem.SiteUrl) + "&title=" + Uri.EscapeDataString(selectedItem.Title) + "&site=" + selectedItem.Site, UriKind.Relative));
 
 
                 // The selection is reset so the same favourite can be opened again; the -1 check

@@ -72,11 +72,11 @@ namespace PersonalFinance.Tests
         [Fact]
         public void PickedFavouriteOpensInTheBrowser()
         {
-            Add("Bonds", DateTime.Now);
+            Add("Bonds?kind=gilts&page=2", DateTime.Now);
             phone.Tap("view favourites");
             phone.Pick(before.Count + 1);
 
-            Assert.Contains("browser: http://example.test/Bonds\n", phone.Screen());
+            Assert.Contains("browser: http://example.test/Bonds?kind=gilts&page=2\n", phone.Screen());
         }
 
         [Fact]

@@ -12,8 +12,8 @@ namespace PersonalFinance.Tests
         public void FromStringShiftsByTheZone()
         {
             Assert.Equal(new DateTime(2010, 9, 3, 18, 54, 0), FeedItem.FromString("Fri, 03 Sep 2010 14:54:00 EDT"));
-            Assert.Equal(new DateTime(2010, 9, 3, 20, 24, 0), FeedItem.FromString("Fri, 03 Sep 2010 14:54:00 +0530"));
-            Assert.Equal(new DateTime(2010, 9, 3, 13, 24, 0), FeedItem.FromString("Fri, 03 Sep 2010 14:54:00 -0130"));
+            Assert.Equal(new DateTime(2010, 9, 3, 9, 24, 0), FeedItem.FromString("Fri, 03 Sep 2010 14:54:00 +0530"));
+            Assert.Equal(new DateTime(2010, 9, 3, 16, 24, 0), FeedItem.FromString("Fri, 03 Sep 2010 14:54:00 -0130"));
         }
 
         [Theory]

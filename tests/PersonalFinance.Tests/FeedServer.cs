@@ -20,7 +20,7 @@ namespace PersonalFinance.Tests
             "<item><title>Rates rise</title><link>http://example.test/1</link>" +
             "<description>&lt;p&gt;Rates &lt;b&gt;up&lt;/b&gt;&lt;/p&gt;</description><category>Banks</category><category>Rates</category>" +
             "<media:content url=\"http://example.test/1.jpg\" medium=\"image\"/><pubDate>Fri, 03 Sep 2010 14:54:00 EDT</pubDate></item>" +
-            "<item><title>Gold shines</title><link>http://example.test/2</link><description>Metals</description></item>" +
+            "<item><title>Gold &amp; silver</title><link>http://example.test/2?id=2&amp;page=1</link><description>Metals</description></item>" +
             "<item><title>Third</title><link>http://example.test/3</link><description>More</description></item>" +
             "</channel></rss>";
 
@@ -53,12 +53,13 @@ namespace PersonalFinance.Tests
                 using (NetworkStream stream = client.GetStream())
                 {
                     var reader = new StreamReader(stream);
-                    Requested.Enqueue(reader.ReadLine().Split(' ')[1]);
+                    string address = reader.ReadLine().Split(' ')[1];
+                    Requested.Enqueue(address);
                     while (!string.IsNullOrEmpty(reader.ReadLine()))
                     {
                     }
                     byte[] body = Encoding.UTF8.GetBytes(Feed);
-                    stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: text/xml\r\nConnection: close\r\nContent-Length: " + body.Length + "\r\n\r\n"));
+                    stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 " + (address.EndsWith("/missing") ? "404 Not Found" : "200 OK") + "\r\nContent-Type: text/xml\r\nConnection: close\r\nContent-Length: " + body.Length + "\r\n\r\n"));
                     stream.Write(body);
                 }
             }

@@ -29,7 +29,7 @@ namespace PersonalFinance.Tests
             phone.Wait();
             Assert.Equal("== SiteNewsList ==\n(ad)\nCNN Money\n" +
                 "1. Rates rise | Rates up | Published:Fri, 03 Sep 2010 14:54:00 EDT\n" +
-                "2. Gold shines | Metals | Published:\n" +
+                "2. Gold & silver | Metals | Published:\n" +
                 "3. Third | More | Published:\n", phone.Screen());
             Assert.Equal("http://rss.cnn.com/rss/money_pf.rss", server.Requested.Last());
             phone.Back();
@@ -76,15 +76,14 @@ namespace PersonalFinance.Tests
             phone.Pick(2);
             phone.Tap("mail article");
 
-            Assert.Contains("Subject: Stock Market News: Gold shines\nBody:\nCNN Money\n\n  http://example.test/2\n", phone.Screen());
+            Assert.Contains("Subject: Stock Market News: Gold & silver\nBody:\nCNN Money\n\n  http://example.test/2?id=2&page=1\n", phone.Screen());
         }
 
-        [Fact]
-        public void RssClientReadsItemsByItsRules()
+        static IList<FeedItem> Load(string address, int numberOfItems)
         {
             IList<FeedItem> items = null;
             var received = new ManualResetEventSlim();
-            var client = new RSSClient("http://feeds.test/rules", 2);
+            var client = new RSSClient(address, numberOfItems);
             client.ItemsReceived += (sender, list) =>
             {
                 items = list;
@@ -93,11 +92,24 @@ namespace PersonalFinance.Tests
             client.LoadItems();
 
             Assert.True(received.Wait(10000));
-            Assert.Equal(new[] { "Rates rise", "Gold shines" }, items.Select(item => item.Title));
+            return items;
+        }
+
+        [Fact]
+        public void RssClientReadsItemsByItsRules()
+        {
+            IList<FeedItem> items = Load("http://feeds.test/rules", 2);
+            Assert.Equal(new[] { "Rates rise", "Gold & silver" }, items.Select(item => item.Title));
             Assert.Equal("http://example.test/1", items[0].Link);
             Assert.Equal("Rates up", items[0].Description);
             Assert.Equal(new[] { "Banks", "Rates" }, items[0].Categories);
             Assert.Equal("Fri, 03 Sep 2010 14:54:00 EDT", items[0].PublishDate);
+        }
+
+        [Fact]
+        public void RssClientHandsOnAnEmptyListWhenTheFetchFails()
+        {
+            Assert.Empty(Load("http://feeds.test/missing", 20));
         }
     }
 }
