@@ -20,11 +20,11 @@ namespace PersonalFinance
         protected override List<ITableDefinition> RegisterTables()
         {
             // FeedUrlGuid is the key, and the date index is what GetAllFeedUrls queries, so the
-            // index name must match FeeduRLConstants.
+            // index name must match FeedUrlConstants.
             return new List<ITableDefinition>
             {
                 CreateTableDefinition<FeedUrl, Guid>(feedUrl => feedUrl.FeedUrlGuid)
-                    .WithIndex<FeedUrl, DateTime, Guid>(FeeduRLConstants.FeedUrlTableDateIndex,
+                    .WithIndex<FeedUrl, DateTime, Guid>(FeedUrlConstants.FeedUrlTableDateIndex,
                     feedUrl => feedUrl.UpdatedDateTime),
             };
         }

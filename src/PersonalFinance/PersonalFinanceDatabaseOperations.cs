@@ -51,7 +51,7 @@ namespace PersonalFinance
             // loads each full record only as the list enumerates it, which happens when the
             // ListBox binds.
             return App.Database.
-                   Query<FeedUrl, DateTime, Guid>(FeeduRLConstants.FeedUrlTableDateIndex).
+                   Query<FeedUrl, DateTime, Guid>(FeedUrlConstants.FeedUrlTableDateIndex).
                    OrderBy(feedUrl => feedUrl.Index).
                    Select(feedUrl => feedUrl.LazyValue.Value);
         }

@@ -5,7 +5,7 @@ namespace PersonalFinance
     /// <summary>
     /// FeedUrl Table Constants
     /// </summary>
-    public class FeeduRLConstants
+    public class FeedUrlConstants
     {
         /// <summary>
         /// FeedUrl Table Index Column
