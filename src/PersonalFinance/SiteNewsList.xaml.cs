@@ -55,7 +55,7 @@ namespace PersonalFinance
                 }
                 // TestMode false asks for live ads instead of test ads.
                 AdControl.TestMode = false;
-                CreateAddvirtisement();
+                CreateAdvertisement();
             }
             catch (Exception ex)
             {
@@ -216,7 +216,7 @@ namespace PersonalFinance
         }
         #endregion
 
-        private void CreateAddvirtisement()
+        private void CreateAdvertisement()
         {
             try
             {

@@ -30,7 +30,7 @@ namespace PersonalFinance
 
             // False asks the ad service for live ads.
             AdControl.TestMode = false;
-            CreateAddvirtisement();
+            CreateAdvertisement();
         }
 
         private string SiteUrl { get; set; }
@@ -69,7 +69,7 @@ namespace PersonalFinance
             }            
         }
 
-        private void CreateAddvirtisement()
+        private void CreateAdvertisement()
         {
             try
             {
