@@ -169,11 +169,11 @@ namespace PersonalFinance
 
 
                 // "03 Sep 2010 14:54:00 +0530" splits into "03 Sep 2010 14:54:00" and "+0530".
-                string datastring = sdate.Substring(0, dateEndLocation);
+                string datestring = sdate.Substring(0, dateEndLocation);
                 string  timezonestring = sdate.Substring(dateEndLocation+1);
 
                 //throws exception if not a date
-                dDate = Convert.ToDateTime(datastring);
+                dDate = Convert.ToDateTime(datestring);
 
                 //Validate day of week
                 if (day != string.Empty)

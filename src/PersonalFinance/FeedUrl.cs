@@ -8,16 +8,13 @@ namespace PersonalFinance
         {
         }
 
-        /// <summary>
-        /// feedSiteDateTime is stored as UpdatedDateTime.
-        /// </summary>
-        public FeedUrl(Guid feedUrlGuid, string title, string site, string siteUrl, DateTime feedSiteDateTime)
+        public FeedUrl(Guid feedUrlGuid, string title, string site, string siteUrl, DateTime updatedDateTime)
         {
             FeedUrlGuid = feedUrlGuid;
             Title = title;
             Site = site;
             SiteUrl = siteUrl;
-            UpdatedDateTime = feedSiteDateTime;
+            UpdatedDateTime = updatedDateTime;
         }
 
         public string Title { get; set; }
