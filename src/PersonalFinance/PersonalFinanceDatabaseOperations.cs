@@ -33,7 +33,7 @@ namespace PersonalFinance
 
                 PersonalFinance.
                         App.Database.Delete(typeof(FeedUrl),
-                        (object)(feedurl.FeedUrlGuid));
+                        feedurl.FeedUrlGuid);
 
                 PersonalFinance.
                         App.Database.Flush();

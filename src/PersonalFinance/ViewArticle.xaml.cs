@@ -108,7 +108,6 @@ namespace PersonalFinance
             }
             catch (Exception ex)
             { 
-                string msg = ex.Message;
             }
         }
 

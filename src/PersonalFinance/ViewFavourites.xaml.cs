@@ -30,8 +30,7 @@ namespace PersonalFinance
         {
             try
             {
-                IEnumerable<FeedUrl> feedurls = PersonalFinanceDatabaseOperations.GetAllFeedUrls();
-                FavouritesListBox.ItemsSource = feedurls;
+                FavouritesListBox.ItemsSource = PersonalFinanceDatabaseOperations.GetAllFeedUrls();
             }
             catch (Exception ex)
             {
