@@ -147,13 +147,13 @@ namespace PersonalFinance
         {
             // Toggles rather than clears. IsIndeterminate starts True in the XAML, so the first
             // call stops the animation, and the bar is collapsed either way.
-            customIndeterminateProgressBar.IsIndeterminate = false == customIndeterminateProgressBar.IsIndeterminate;
+            customIndeterminateProgressBar.IsIndeterminate = !customIndeterminateProgressBar.IsIndeterminate;
             customIndeterminateProgressBar.Visibility = Visibility.Collapsed;
         }
 
         private void ArticleWebBrowser_LoadCompleted(object sender, System.Windows.Navigation.NavigationEventArgs e)
         {
-            customIndeterminateProgressBar.IsIndeterminate = false == customIndeterminateProgressBar.IsIndeterminate;
+            customIndeterminateProgressBar.IsIndeterminate = !customIndeterminateProgressBar.IsIndeterminate;
             customIndeterminateProgressBar.Visibility = Visibility.Collapsed;
         }
     }
