@@ -200,9 +200,7 @@ namespace PersonalFinance
                 }
 
                 FeedItem selectedItem = (FeedItem)SiteNewsListBox.SelectedItem;
-                // Link and title are escaped, so a '&', '=' or '#' in either reaches ViewArticle
-                // whole; a missing one goes as empty.
-                NavigationService.Navigate(new Uri("/ViewArticle.xaml?selectedItem=" + Uri.EscapeDataString(selectedItem.Link ?? string.Empty) + "&title=" + Uri.EscapeDataString(selectedItem.Title ?? string.Empty) + "&site=" + PageTitle.Text.Trim(), UriKind.Relative));
+                NavigationService.Navigate(ViewArticle.PageUri(selectedItem.Link, selectedItem.Title, PageTitle.Text.Trim()));
 
 
                 // Clearing the selection lets the user tap the same article again after coming

@@ -39,6 +39,15 @@ namespace PersonalFinance
 
         private string Site { get; set; }
 
+        /// <summary>
+        /// The address that opens an article here. Link and title are escaped, so a '&', '=' or '#'
+        /// in either arrives whole; a missing one goes as empty.
+        /// </summary>
+        public static Uri PageUri(string link, string title, string site)
+        {
+            return new Uri("/ViewArticle.xaml?selectedItem=" + Uri.EscapeDataString(link ?? string.Empty) + "&title=" + Uri.EscapeDataString(title ?? string.Empty) + "&site=" + site, UriKind.Relative);
+        }
+
         protected override void OnNavigatedTo(System.Windows.Navigation.NavigationEventArgs e)
         {
             try

@@ -53,9 +53,8 @@ namespace PersonalFinance
 
                 FeedUrl selectedItem = (FeedUrl)FavouritesListBox.SelectedItem;
 
-                // SiteUrl and Title are the values saved by AddFavorite; they are escaped, like
-                // article links in SiteNewsList.
-                NavigationService.Navigate(new Uri("/ViewArticle.xaml?selectedItem=" + Uri.EscapeDataString(selectedItem.SiteUrl) + "&title=" + Uri.EscapeDataString(selectedItem.Title) + "&site=" + selectedItem.Site, UriKind.Relative));
+                // SiteUrl and Title are the values saved by AddFavorite.
+                NavigationService.Navigate(ViewArticle.PageUri(selectedItem.SiteUrl, selectedItem.Title, selectedItem.Site));
 
 
                 // The selection is reset so the same favourite can be opened again; the -1 check
